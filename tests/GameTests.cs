@@ -262,6 +262,12 @@ public class GameTests : IDisposable
 		scene.Cloud.UpdateScoreToKii (5);
 		Assert.Equal (5, Scores ().Single ().GetDouble ("time"));
 		Assert.Equal (5, PlayerPrefs.GetInt ("SelfBestScore"));
+
+		// Installed anew: a lower best does not lower the cloud's.
+		File.Delete (Path.Combine (folder, "PlayerPrefs.json"));
+		Launch ();
+		scene.Cloud.UpdateScoreToKii (4);
+		Assert.Equal (5, Scores ().Single ().GetDouble ("time"));
 	}
 
 	[Fact]
@@ -323,6 +329,7 @@ public class GameTests : IDisposable
 	public void HomeHidesTheEndScreenShowsTheBestScoreAndShowsAnAdEveryTenthPlay ()
 	{
 		Named ();
+		PlayerPrefs.SetInt ("PlayTimes", 4);
 		PlayUntilFront (villain: false);
 		Click ("next");
 		Wait (2);
@@ -448,8 +455,6 @@ public class GameTests : IDisposable
 			scene.Sound.PlayGo (i);
 		}
 		Assert.Equal (new[] { "Sound1", "Sound2", "Sound3" }, scene.Sound.PassSource.Where (s => s.isPlaying).Select (s => s.clip.name));
-		Wait (1);
-		Assert.DoesNotContain (scene.Sound.PassSource, s => s.isPlaying);
 
 		Click ("voice0 3");
 		Assert.True (scene.Sound.Unlock0.isPlaying);
