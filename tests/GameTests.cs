@@ -78,6 +78,14 @@ public class GameTests : IDisposable
 		}
 	}
 
+	void TurnAGuestAwayAndGoHome ()
+	{
+		PlayUntilFront (villain: false);
+		Click ("next");
+		Wait (2);
+		Click ("home");
+	}
+
 	void Named (string name = "Alice")
 	{
 		Launch ();
@@ -330,10 +338,7 @@ public class GameTests : IDisposable
 	{
 		Named ();
 		PlayerPrefs.SetInt ("PlayTimes", 4);
-		PlayUntilFront (villain: false);
-		Click ("next");
-		Wait (2);
-		Click ("home");
+		TurnAGuestAwayAndGoHome ();
 		Assert.True (scene.Main.MainUIObj.activeSelf);
 		Assert.False (scene.Main.GameUIObj.activeSelf);
 		Assert.DoesNotContain (scene.Humans.EndGameObjs, o => o.activeSelf);
@@ -342,10 +347,7 @@ public class GameTests : IDisposable
 		Assert.Equal ("100", scene.Eat.TotalTimeText.text);
 
 		PlayerPrefs.SetInt ("PlayTimes", 9);
-		PlayUntilFront (villain: false);
-		Click ("next");
-		Wait (2);
-		Click ("home");
+		TurnAGuestAwayAndGoHome ();
 		Assert.Equal ("99", scene.Eat.TotalTimeText.text);
 		Assert.Equal (1, PlayerPrefs.GetInt ("ViewADTimes"));
 	}
