@@ -53,5 +53,6 @@ while (!lines.IsCompleted) {
 	} catch (Exception e) {
 		Console.Error.WriteLine (e);
 	}
+	Frame ();
 	Console.WriteLine (scene.Screen ());
 }

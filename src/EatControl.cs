@@ -118,6 +118,7 @@ public class EatControl : MonoBehaviour {
 			PlayerPrefs.SetInt ("EatTotalTime", 100);
 			PlayerPrefs.Save ();
 			score = 100;
+			hiddenValue = score + random;
 			TotalTimeText.text = score.ToString ();
 			Debug.Log ("You have Fix");
 			CheckDogFoodImage ();

@@ -90,7 +90,16 @@ public class KiiManager : MonoBehaviour
                 string username = NewDveID.ToLower();
                 string password = "123456";
 
-                KiiUser user = KiiUser.LogIn(username, password);
+                KiiUser user;
+                try
+                {
+                    user = KiiUser.LogIn(username, password);
+                }
+                catch (Exception)
+                {
+                    // No account for this device yet, or no answer: stay signed out.
+                    return;
+                }
                 // Get Access Token
                 string access_token = KiiUser.AccessToken;
                 Dictionary<string, object> tokenDict = user.GetAccessTokenDictionary();
@@ -134,7 +143,9 @@ public class KiiManager : MonoBehaviour
             string username = NewDveID.ToLower();
             string password = "123456";
             bool IsHaveError = false;
+            bool IsAnswered = false;
             KiiUser.LogIn(username, password, delegate (KiiUser user, Exception e) {
+                IsAnswered = true;
                 // Check if there is no error.
                 if (e == null)
                 {
@@ -165,11 +176,23 @@ public class KiiManager : MonoBehaviour
                     }
                 }
             });
+            // The answer comes on a later frame.
+            while (!IsAnswered)
+            {
+                yield return null;
+            }
 
             bool IsNotRegister = false;
             if (!IsHaveError)
             {
-                KiiUser getUser = KiiUser.LogIn(username, password);
+                KiiUser getUser = null;
+                try
+                {
+                    getUser = KiiUser.LogIn(username, password);
+                }
+                catch (Exception)
+                {
+                }
                 if(getUser == null)
                 {
                     IsNotRegister = false;

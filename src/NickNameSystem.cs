@@ -43,7 +43,7 @@ public class NickNameSystem : MonoBehaviour {
 			KiiManagerComponent.RegisterKii(nickName);
 
 			// Any language other than these three gets the English message.
-			if(Application.systemLanguage == SystemLanguage.Chinese)
+			if(Application.systemLanguage == SystemLanguage.ChineseTraditional)
 			{
 				NameInputField.text = "等待註冊...";
 			}		
@@ -70,7 +70,7 @@ public class NickNameSystem : MonoBehaviour {
 
 			KiiManagerComponent.RegisterKii(NickName);
 
-			if(Application.systemLanguage == SystemLanguage.Chinese)
+			if(Application.systemLanguage == SystemLanguage.ChineseTraditional)
 			{
 				NameInputField.text = "等待註冊...";
 			}		

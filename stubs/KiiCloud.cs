@@ -1,6 +1,7 @@
 // Stand-in for the Kii Cloud SDK and its server (KiiCorp.Cloud.Storage): users, passwords,
-// access tokens and bucket objects are kept in one file, kii.json, in the data folder. Callbacks
-// are called at once with the result or an Exception.
+// access tokens and bucket objects are kept in one file, kii.json, in the data folder. A call with
+// a callback is answered on the next frame, with the result or an Exception; one without answers
+// at once.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -64,18 +65,21 @@ namespace KiiCorp.Cloud.Storage
 
         public void Register(string password, Action<KiiUser, Exception> callback)
         {
-            JsonObject root = KiiServer.Load();
-            JsonObject users = root["users"].AsObject();
-            if (users.ContainsKey(Username))
+            EngineHost.Later(() =>
             {
-                callback(null, new Exception("User already exists"));
-                return;
-            }
-            token = Guid.NewGuid().ToString("N");
-            users[Username] = new JsonObject { ["password"] = password, ["displayName"] = Displayname, ["token"] = token };
-            KiiServer.Store(root);
-            CurrentUser = this;
-            callback(this, null);
+                JsonObject root = KiiServer.Load();
+                JsonObject users = root["users"].AsObject();
+                if (users.ContainsKey(Username))
+                {
+                    callback(null, new Exception("User already exists"));
+                    return;
+                }
+                token = Guid.NewGuid().ToString("N");
+                users[Username] = new JsonObject { ["password"] = password, ["displayName"] = Displayname, ["token"] = token };
+                KiiServer.Store(root);
+                CurrentUser = this;
+                callback(this, null);
+            });
         }
 
         public static KiiUser LogIn(string username, string password)
@@ -90,30 +94,36 @@ namespace KiiCorp.Cloud.Storage
 
         public static void LogIn(string username, string password, Action<KiiUser, Exception> callback)
         {
-            KiiUser user;
-            try
+            EngineHost.Later(() =>
             {
-                user = LogIn(username, password);
-            }
-            catch (Exception e)
-            {
-                callback(null, e);
-                return;
-            }
-            callback(user, null);
+                KiiUser user;
+                try
+                {
+                    user = LogIn(username, password);
+                }
+                catch (Exception e)
+                {
+                    callback(null, e);
+                    return;
+                }
+                callback(user, null);
+            });
         }
 
         public static void LoginWithToken(string token, Action<KiiUser, Exception> callback)
         {
-            foreach (var user in KiiServer.Load()["users"].AsObject())
+            EngineHost.Later(() =>
             {
-                if ((string)user.Value["token"] == token)
+                foreach (var user in KiiServer.Load()["users"].AsObject())
                 {
-                    callback(CurrentUser = FromServer(user.Key, user.Value), null);
-                    return;
+                    if ((string)user.Value["token"] == token)
+                    {
+                        callback(CurrentUser = FromServer(user.Key, user.Value), null);
+                        return;
+                    }
                 }
-            }
-            callback(null, new Exception("Bad request"));
+                callback(null, new Exception("Bad request"));
+            });
         }
 
         static KiiUser FromServer(string username, JsonNode user)
@@ -146,14 +156,17 @@ namespace KiiCorp.Cloud.Storage
 
         public void Query(KiiQuery query, Action<KiiQueryResult<KiiObject>, Exception> callback)
         {
-            IEnumerable<KiiObject> found = (KiiServer.Load()["buckets"][name]?.AsObject() ?? new JsonObject())
-                .Where(stored => query.clause == null || query.clause(stored.Value))
-                .Select(stored => new KiiObject(name, stored.Key, stored.Value.DeepClone().AsObject()));
-            if (query.sortKey != null)
+            EngineHost.Later(() =>
             {
-                found = found.OrderByDescending(obj => obj.GetDouble(query.sortKey));
-            }
-            callback(new KiiQueryResult<KiiObject>(found.ToList(), 0, query.Limit), null);
+                IEnumerable<KiiObject> found = (KiiServer.Load()["buckets"][name]?.AsObject() ?? new JsonObject())
+                    .Where(stored => query.clause == null || query.clause(stored.Value))
+                    .Select(stored => new KiiObject(name, stored.Key, stored.Value.DeepClone().AsObject()));
+                if (query.sortKey != null)
+                {
+                    found = found.OrderByDescending(obj => obj.GetDouble(query.sortKey));
+                }
+                callback(new KiiQueryResult<KiiObject>(found.ToList(), 0, query.Limit), null);
+            });
         }
     }
 
@@ -226,16 +239,19 @@ namespace KiiCorp.Cloud.Storage
         // Creates the object on its first save, updates it after.
         public void Save(Action<KiiObject, Exception> callback)
         {
-            JsonObject root = KiiServer.Load();
-            JsonObject buckets = root["buckets"].AsObject();
-            if (!buckets.ContainsKey(bucket))
+            EngineHost.Later(() =>
             {
-                buckets[bucket] = new JsonObject();
-            }
-            id ??= Guid.NewGuid().ToString("N");
-            buckets[bucket][id] = fields.DeepClone();
-            KiiServer.Store(root);
-            callback(this, null);
+                JsonObject root = KiiServer.Load();
+                JsonObject buckets = root["buckets"].AsObject();
+                if (!buckets.ContainsKey(bucket))
+                {
+                    buckets[bucket] = new JsonObject();
+                }
+                id ??= Guid.NewGuid().ToString("N");
+                buckets[bucket][id] = fields.DeepClone();
+                KiiServer.Store(root);
+                callback(this, null);
+            });
         }
     }
 
@@ -258,7 +274,10 @@ namespace KiiCorp.Cloud.Storage
 
         public void GetNextQueryResult(Action<KiiQueryResult<T>, Exception> callback)
         {
-            callback(new KiiQueryResult<T>(all, next, limit), null);
+            EngineHost.Later(() =>
+            {
+                callback(new KiiQueryResult<T>(all, next, limit), null);
+            });
         }
     }
 }

@@ -324,7 +324,7 @@ namespace UnityEngine
 
     public enum SystemLanguage
     {
-        Chinese,
+        ChineseSimplified,
         English,
         Japanese,
         ChineseTraditional,
@@ -345,7 +345,7 @@ namespace UnityEngine
                 }
                 switch (culture.TwoLetterISOLanguageName)
                 {
-                    case "zh": return SystemLanguage.Chinese;
+                    case "zh": return SystemLanguage.ChineseSimplified;
                     case "ja": return SystemLanguage.Japanese;
                     case "en": return SystemLanguage.English;
                     default: return SystemLanguage.Unknown;
@@ -419,6 +419,7 @@ namespace UnityEngine
     public static class EngineHost
     {
         static readonly List<Component> components = new List<Component>();
+        static List<Action> answers = new List<Action>();
 
         internal static string dataFolder;
 
@@ -433,6 +434,7 @@ namespace UnityEngine
                 Object.Destroy(component.gameObject);
             }
             components.Clear();
+            answers.Clear();
             Time.time = 0;
             Time.frameCount = 0;
             dataFolder = folder;
@@ -443,7 +445,8 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// One frame: Start for behaviours not yet started, Update, then the coroutines due.
+        /// One frame: Start for behaviours not yet started, Update, the services' answers, then the
+        /// coroutines due.
         /// </summary>
         public static void RunFrame(float seconds)
         {
@@ -460,6 +463,19 @@ namespace UnityEngine
             {
                 Call(component, "Update");
             }
+            List<Action> due = answers;
+            answers = new List<Action>();
+            foreach (Action answer in due)
+            {
+                try
+                {
+                    answer();
+                }
+                catch (Exception e)
+                {
+                    Debug.LogError(e);
+                }
+            }
             foreach (MonoBehaviour behaviour in Running().OfType<MonoBehaviour>())
             {
                 foreach (Routine routine in behaviour.routines.ToArray())
@@ -470,6 +486,12 @@ namespace UnityEngine
                     }
                 }
             }
+        }
+
+        // An outside service's answer, handed to the game on the next frame.
+        internal static void Later(Action answer)
+        {
+            answers.Add(answer);
         }
 
         internal static void Add(Component component)

@@ -19,11 +19,13 @@ public class GameTests : IDisposable
 {
 	readonly string folder = Path.Combine (Path.GetTempPath (), "dogdoor-test-" + Guid.NewGuid ().ToString ("N"));
 	readonly CultureInfo culture = CultureInfo.CurrentUICulture;
+	readonly TextWriter standardError = Console.Error;
 	Scene scene;
 
 	public void Dispose ()
 	{
 		CultureInfo.CurrentUICulture = culture;
+		Console.SetError (standardError);
 		Directory.Delete (folder, true);
 	}
 
@@ -96,6 +98,7 @@ public class GameTests : IDisposable
 	{
 		List<KiiObject> found = null;
 		Kii.Bucket ("game_score").Query (new KiiQuery (), (result, e) => found = result);
+		EngineHost.RunFrame (0);
 		return found;
 	}
 
@@ -131,6 +134,17 @@ public class GameTests : IDisposable
 		Assert.Equal (best.ToString (), scene.Main.PlayerScore_InLeaderBoard.text);
 		Assert.Equal ("Alice", KiiUser.CurrentUser.Displayname);
 		Assert.Equal (token, KiiUser.AccessToken);
+
+		// A kept name whose account never reached the server is registered, with no error.
+		File.Delete (Path.Combine (folder, "kii.json"));
+		File.WriteAllText (Path.Combine (folder, "PlayerPrefs.json"), "{\"NickName\":\"Bob\"}");
+		StringWriter errors = new StringWriter ();
+		Console.SetError (errors);
+		Launch ();
+		Wait (0.3f);
+		Assert.Equal (string.Empty, errors.ToString ());
+		Assert.Equal ("Bob", KiiUser.CurrentUser.Displayname);
+		Assert.Equal (KiiUser.AccessToken, PlayerPrefs.GetString ("AccessToken"));
 	}
 
 	[Fact]
@@ -258,8 +272,11 @@ public class GameTests : IDisposable
 	public void ASubmittedScoreIsCountedKeptAsTheBestAndRaisesTheCloudObjectOnlyWhenHigher ()
 	{
 		Named ();
+		// Each submission is asked, then saved, on the next two frames.
 		scene.Cloud.UpdateScoreToKii (3);
+		Wait (0.2f);
 		scene.Cloud.UpdateScoreToKii (1);
+		Wait (0.2f);
 		Assert.Equal (2, PlayerPrefs.GetInt ("PlayTimes"));
 		Assert.Equal (3, PlayerPrefs.GetInt ("SelfBestScore"));
 		KiiObject stored = Scores ().Single ();
@@ -268,6 +285,7 @@ public class GameTests : IDisposable
 		Assert.Equal (DeviceUser, stored.GetString ("user"));
 
 		scene.Cloud.UpdateScoreToKii (5);
+		Wait (0.2f);
 		Assert.Equal (5, Scores ().Single ().GetDouble ("time"));
 		Assert.Equal (5, PlayerPrefs.GetInt ("SelfBestScore"));
 
@@ -275,6 +293,7 @@ public class GameTests : IDisposable
 		File.Delete (Path.Combine (folder, "PlayerPrefs.json"));
 		Launch ();
 		scene.Cloud.UpdateScoreToKii (4);
+		Wait (0.2f);
 		Assert.Equal (5, Scores ().Single ().GetDouble ("time"));
 	}
 
@@ -355,9 +374,15 @@ public class GameTests : IDisposable
 	[Fact]
 	public void TheLeaderboardListsScoresHighToLowPagesWithRanksAndClears ()
 	{
-		Named ();
-		scene.Cloud.UpdateScoreToKii (3);
+		// A device with no account yet gets the board too.
+		Launch ();
 		Click ("seed");
+		Click ("rank");
+		Assert.Equal ("12", scene.Board.HitsList [0].text);
+		Click ("rank close");
+
+		Click ("name Alice");
+		scene.Cloud.UpdateScoreToKii (3);
 		Click ("seed");
 		Click ("rank");
 		Assert.Equal ("3", scene.Main.PlayerScore_InLeaderBoard.text);
