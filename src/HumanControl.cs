@@ -93,12 +93,11 @@ public class HumanControl : MonoBehaviour
             PlayerPrefs.SetInt("SelfBestScore", 0);
             PlayerPrefs.Save();
             score = 0;
-            hiddenValue = hiddenValue;
         }
         else
         {
-            int count = PlayerPrefs.GetInt("SelfBestScore");
-            UnlockManagerComponent.CheckIsCanUnlockAnyting(count);
+            int bestScore = PlayerPrefs.GetInt("SelfBestScore");
+            UnlockManagerComponent.CheckIsCanUnlockAnyting(bestScore);
         }
 
         if (!PlayerPrefs.HasKey("PlayTimes"))
@@ -123,9 +122,9 @@ public class HumanControl : MonoBehaviour
         {
             // The slider maximum is only taken from the stored value here; on first run it keeps
             // the value set on the component.
-            int count = PlayerPrefs.GetInt("MaxTime");
-            MaxTime = (float)count;
-            TimerSlider.maxValue = (float)count;
+            int savedMaxTime = PlayerPrefs.GetInt("MaxTime");
+            MaxTime = savedMaxTime;
+            TimerSlider.maxValue = savedMaxTime;
         }
 
         // OrginalPos[i] is the scene position of SortingGameObject[i], so slot indexes and list
@@ -258,11 +257,11 @@ public class HumanControl : MonoBehaviour
         {
             ClickTimesText.text = score.ToString();
             SetSecond(TotalClickTimes);
-            bool islock = UnlockManagerComponent.CheckIsCanUnlockAnyting(TotalClickTimes);
+            bool isUnlock = UnlockManagerComponent.CheckIsCanUnlockAnyting(TotalClickTimes);
 
             // New villain: the timer and buttons stay frozen until OnClickKeep closes the unlock
             // panel.
-            if( islock )
+            if( isUnlock )
             {
                 NextBtn.interactable = false;
                 HomeBtn.interactable = false;
@@ -277,7 +276,7 @@ public class HumanControl : MonoBehaviour
                 {
                     Unlock_head.sprite =  BadGuyBackgroundList[UnlockManagerComponent.NowUnlockID];
                 }
-                Unlock_AllBody.sprite = BadGuyList[UnlockManagerComponent.NowUnlockID];;
+                Unlock_AllBody.sprite = BadGuyList[UnlockManagerComponent.NowUnlockID];
                 UnlockManUI.SetActive(true);
                 SoundManager.instance.UnlockMan();
                 // Turns the fourth customer in line into the new villain so it shows up within a
@@ -316,9 +315,9 @@ public class HumanControl : MonoBehaviour
     {
         // One customer in six is a villain. HumanType 0 is an ordinary guest; otherwise HumanType
         // is the BadGuyList index plus 1.
-        int UpOrDown = Random.Range(0, 6);
+        int VillainRoll = Random.Range(0, 6);
 
-        if( UpOrDown == 0)
+        if( VillainRoll == 0)
         {
             // The top value, NowUnlockID + 1, triggers a second roll: 1 in 5 each for entries 10
             // and 11, else any unlocked villain. Example: NowUnlockID 2 gives 0 to 3, and 3
@@ -399,16 +398,16 @@ public class HumanControl : MonoBehaviour
     IEnumerator MasterIntoDoor( GameObject obj , int MoveID)
     {
         
-        int IDs = 0;
-        foreach ( GameObject objjj in m_LineUp )
+        int SlotID = 0;
+        foreach ( GameObject lineObj in m_LineUp )
         {
-            if( NowMoveGameObject.Contains(objjj) )
+            if( NowMoveGameObject.Contains(lineObj) )
             {
                 continue;
             }
-            objjj.GetComponent<Human>().OrginalIndex = IDs;
-            ZTween.use(objjj).moveTo(OrginalPos[IDs], 0.1f).call( BeNormal );
-            IDs++;
+            lineObj.GetComponent<Human>().OrginalIndex = SlotID;
+            ZTween.use(lineObj).moveTo(OrginalPos[SlotID], 0.1f).call( BeNormal );
+            SlotID++;
         }
 
         //Change Background
@@ -430,9 +429,9 @@ public class HumanControl : MonoBehaviour
         // obj kept index 0 while skipped, so it goes one past the highest index the others took,
         // clamped to 11. With 12 customers the others hold 0 to 10 and obj gets 11.
         int MaxID = 0;
-        foreach (GameObject objj in SortingGameObject)
+        foreach (GameObject sortingObj in SortingGameObject)
         {
-           int ID = objj.GetComponent<Human>().OrginalIndex;
+           int ID = sortingObj.GetComponent<Human>().OrginalIndex;
             if( MaxID < ID )
             {
                 MaxID = ID;
@@ -570,7 +569,7 @@ public class HumanControl : MonoBehaviour
             MoveIndex = 11;
         }
 
-        bool IschekGameOver = false;
+        bool IsGameOver = false;
 
         if( MoveIndex == 11  )
         {
@@ -586,7 +585,7 @@ public class HumanControl : MonoBehaviour
 
                 PukyImage.sprite = PukyChooiseBasGuy;
                 SoundManager.instance.UIClickAudio(11);
-                IschekGameOver = true;
+                IsGameOver = true;
 
                 //Point End Page Test
                 StartCoroutine(DelayToShowEndUI( 0)  );
@@ -617,21 +616,21 @@ public class HumanControl : MonoBehaviour
 
         m_LineUp.Enqueue(obj);
 
-        if (IschekGameOver)
+        if (IsGameOver)
         {
             return;
         }
         // Packs everyone not moving into slots 0 upward, in queue order.
-        int IDs = 0;
-        foreach (GameObject objjj in m_LineUp)
+        int SlotID = 0;
+        foreach (GameObject lineObj in m_LineUp)
         {
-            if (NowMoveGameObject.Contains(objjj))
+            if (NowMoveGameObject.Contains(lineObj))
             {
                 continue;
             }
-            objjj.GetComponent<Human>().OrginalIndex = IDs;
-            ZTween.use(objjj).moveTo(OrginalPos[IDs], 0.1f).call(BeNormal);
-            IDs++;
+            lineObj.GetComponent<Human>().OrginalIndex = SlotID;
+            ZTween.use(lineObj).moveTo(OrginalPos[SlotID], 0.1f).call(BeNormal);
+            SlotID++;
         }
     }
 
@@ -643,14 +642,14 @@ public class HumanControl : MonoBehaviour
 
     }
     /// <summary>
-    /// ModeID is the slot to respawn into, 11 when called from OnClickNext.
+    /// MoveID is the slot to respawn into, 11 when called from OnClickNext.
     /// </summary>
-    IEnumerator ResetHuman( GameObject Obj,int ModeID)
+    IEnumerator ResetHuman( GameObject Obj,int MoveID)
     {
         yield return new WaitForSeconds(0.2f);
 
         this.SpawnHumanType(Obj);
-        Obj.transform.localPosition = OrginalPos[ModeID];
+        Obj.transform.localPosition = OrginalPos[MoveID];
         NowMoveGameObject.Remove(Obj);
         yield return null;
     }
