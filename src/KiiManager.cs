@@ -22,8 +22,8 @@ public class KiiManager : MonoBehaviour
     public bool RegisterKii(string NickName)
     {
         bool IsRegisterSuccess = false;
-        string NewDveID = SystemInfo.deviceUniqueIdentifier.Replace("-", string.Empty);
-        string username = NewDveID.ToLower();
+        string DeviceID = SystemInfo.deviceUniqueIdentifier.Replace("-", string.Empty);
+        string username = DeviceID.ToLower();
         string password = "123456";
         // Prepare the user ID and the password.
         KiiUser.Builder builder = KiiUser.BuilderWithName(username);
@@ -46,9 +46,8 @@ public class KiiManager : MonoBehaviour
                 MainControlComponent.RefreshPlayerName();
                 NickNameComponent.gameObject.SetActive(false);
                 // Get Access Token
-                string access_token = KiiUser.AccessToken;
                 Dictionary<string, object> tokenDict = KiiUser.CurrentUser.GetAccessTokenDictionary();
-                access_token = (string)tokenDict["access_token"];
+                string access_token = (string)tokenDict["access_token"];
                 // 檢查是否有儲存AccessToken
                 if(access_token != string.Empty)
                 {
@@ -86,8 +85,8 @@ public class KiiManager : MonoBehaviour
             }
             else
             {
-                string NewDveID = SystemInfo.deviceUniqueIdentifier.Replace("-", string.Empty);
-                string username = NewDveID.ToLower();
+                string DeviceID = SystemInfo.deviceUniqueIdentifier.Replace("-", string.Empty);
+                string username = DeviceID.ToLower();
                 string password = "123456";
 
                 KiiUser user;
@@ -101,9 +100,8 @@ public class KiiManager : MonoBehaviour
                     return;
                 }
                 // Get Access Token
-                string access_token = KiiUser.AccessToken;
                 Dictionary<string, object> tokenDict = user.GetAccessTokenDictionary();
-                access_token = (string)tokenDict["access_token"];
+                string access_token = (string)tokenDict["access_token"];
                 // 檢查是否有儲存AccessToken
                 if (access_token != string.Empty)
                 {
@@ -139,8 +137,8 @@ public class KiiManager : MonoBehaviour
         else
         {
             // Use Device ID
-            string NewDveID = SystemInfo.deviceUniqueIdentifier.Replace("-", string.Empty);
-            string username = NewDveID.ToLower();
+            string DeviceID = SystemInfo.deviceUniqueIdentifier.Replace("-", string.Empty);
+            string username = DeviceID.ToLower();
             string password = "123456";
             bool IsHaveError = false;
             bool IsAnswered = false;
@@ -162,7 +160,7 @@ public class KiiManager : MonoBehaviour
                         if (PlayerPrefs.HasKey("NickName"))
                         {
                             string getRegisterNickName = PlayerPrefs.GetString("NickName");
-                            bool regIsSuccess = RegisterKii(getRegisterNickName);
+                            RegisterKii(getRegisterNickName);
                         }
                         else
                         {
@@ -182,7 +180,6 @@ public class KiiManager : MonoBehaviour
                 yield return null;
             }
 
-            bool IsNotRegister = false;
             if (!IsHaveError)
             {
                 KiiUser getUser = null;
@@ -195,17 +192,14 @@ public class KiiManager : MonoBehaviour
                 }
                 if(getUser == null)
                 {
-                    IsNotRegister = false;
                     // Refresh Login KII...
                     LoginKii();
                 }
                 else
                 {
-                    IsNotRegister = true;
-                    // 檢查是否有儲存AccessToken
-                    string access_token = KiiUser.AccessToken;
+                    // Get Access Token
                     Dictionary<string, object> tokenDict = getUser.GetAccessTokenDictionary();
-                    access_token = (string)tokenDict["access_token"];
+                    string access_token = (string)tokenDict["access_token"];
                     // 檢查是否有儲存AccessToken
                     if (access_token != string.Empty)
                     {
@@ -278,13 +272,11 @@ public class KiiManager : MonoBehaviour
             }
         }
 
-        KiiQuery allResultQuery = new KiiQuery();
-        string NewDveID = SystemInfo.deviceUniqueIdentifier.Replace("-", string.Empty);
-        string username = NewDveID.ToLower();
+        string DeviceID = SystemInfo.deviceUniqueIdentifier.Replace("-", string.Empty);
+        string username = DeviceID.ToLower();
         // Prepare a bucket in the application scope.
         KiiBucket bucket = Kii.Bucket(BUCKET_NAME);
         KiiQuery q = new KiiQuery(KiiClause.Equals("user", username));
-        bool IsHaveSameName = false;
 
         // Query the score objects.
         Kii.Bucket(BUCKET_NAME).Query(q, delegate (KiiQueryResult<KiiObject> result, Exception e) {
@@ -296,8 +288,8 @@ public class KiiManager : MonoBehaviour
                 foreach (KiiObject obj in result)
                 {
                     UpdateIndex++;
-                    int nowSorce = (int)obj.GetDouble("time");
-                    if(nowSorce < NowScore)
+                    int savedScore = (int)obj.GetDouble("time");
+                    if(savedScore < NowScore)
                     {
                         obj["time"] = NowScore;
                         obj["PlayTimes"] = getPlayTimes;
@@ -381,18 +373,13 @@ public class KiiManager : MonoBehaviour
     {
         LoginKii();
 
-        KiiQuery allResultQuery = new KiiQuery();
-        string NewDveID = SystemInfo.deviceUniqueIdentifier.Replace("-", string.Empty);
-        string username = NewDveID.ToLower();
-        // Prepare a bucket in the application scope.
-        KiiBucket bucket = Kii.Bucket(BUCKET_NAME);
         KiiQuery q = new KiiQuery(KiiClause.GreaterThan("time",0));
         // Sort by score in descending order.
         q.SortByDesc("time");
         // Set the maximum number of objects which can be returned by the query.
         q.Limit = 50;
         Dictionary<string, int> AllScoreList = new Dictionary<string, int>();
-        Dictionary<string, int> GetScreList = new Dictionary<string, int>();
+        Dictionary<string, int> GetScoreList = new Dictionary<string, int>();
         List<string> NamesList = new List<string>();
         List<int> ScoresList = new List<int>();
 
@@ -402,16 +389,16 @@ public class KiiManager : MonoBehaviour
             if (e == null)
             {
                 // Succeeded, let's retrieve the result.
-                GetScreList = new Dictionary<string, int>();
+                GetScoreList = new Dictionary<string, int>();
                 AllScoreList = new Dictionary<string, int>();
                 NamesList = new List<string>();
                 ScoresList = new List<int>();
 
                 foreach (KiiObject obj in result)
                 {
-                    if (!GetScreList.ContainsKey(obj.GetString("NickName")))
+                    if (!GetScoreList.ContainsKey(obj.GetString("NickName")))
                     {
-                        GetScreList.Add(obj.GetString("NickName"), (int)obj.GetDouble("time"));
+                        GetScoreList.Add(obj.GetString("NickName"), (int)obj.GetDouble("time"));
                     }
 
                     NamesList.Add(obj.GetString("NickName"));
