@@ -81,8 +81,8 @@ public class SoundManager : MonoBehaviour {
 		// fourth request while all three are busy is dropped.
 		if (EndGameSource == null || EndGameSource.Count == 0) {
 
-			AudioSource Old_EndGameSource = this.gameObject.AddComponent<AudioSource> ();
-			EndGameSource.Add (Old_EndGameSource);
+			AudioSource EndGameSource0 = this.gameObject.AddComponent<AudioSource> ();
+			EndGameSource.Add (EndGameSource0);
 
 			AudioSource EndGameSource1 = this.gameObject.AddComponent<AudioSource> ();
 			EndGameSource.Add (EndGameSource1);
@@ -91,8 +91,8 @@ public class SoundManager : MonoBehaviour {
 			EndGameSource.Add (EndGameSource2);
 
 
-			Old_EndGameSource.rolloffMode = AudioRolloffMode.Linear;
-			Old_EndGameSource.volume = AudioVolumn;
+			EndGameSource0.rolloffMode = AudioRolloffMode.Linear;
+			EndGameSource0.volume = AudioVolumn;
 
 			EndGameSource1.rolloffMode = AudioRolloffMode.Linear;
 			EndGameSource1.volume = AudioVolumn;
@@ -104,31 +104,31 @@ public class SoundManager : MonoBehaviour {
 
 		if (GoSource == null || GoSource.Count == 0) {
 
-			AudioSource Old_Source = this.gameObject.AddComponent<AudioSource> ();
-			GoSource.Add (Old_Source);
+			AudioSource GoSource0 = this.gameObject.AddComponent<AudioSource> ();
+			GoSource.Add (GoSource0);
 
-			AudioSource Source1 = this.gameObject.AddComponent<AudioSource> ();
-			GoSource.Add (Source1);
+			AudioSource GoSource1 = this.gameObject.AddComponent<AudioSource> ();
+			GoSource.Add (GoSource1);
 
-			AudioSource Source2 = this.gameObject.AddComponent<AudioSource> ();
-			GoSource.Add (Source2);
+			AudioSource GoSource2 = this.gameObject.AddComponent<AudioSource> ();
+			GoSource.Add (GoSource2);
 
 
-			Old_Source.rolloffMode = AudioRolloffMode.Linear;
-			Old_Source.volume = AudioVolumn;
+			GoSource0.rolloffMode = AudioRolloffMode.Linear;
+			GoSource0.volume = AudioVolumn;
 
-			Source1.rolloffMode = AudioRolloffMode.Linear;
-			Source1.volume = AudioVolumn;
+			GoSource1.rolloffMode = AudioRolloffMode.Linear;
+			GoSource1.volume = AudioVolumn;
 
-			Source2.rolloffMode = AudioRolloffMode.Linear;
-			Source2.volume = AudioVolumn;
+			GoSource2.rolloffMode = AudioRolloffMode.Linear;
+			GoSource2.volume = AudioVolumn;
 		}
 
 
 		if (PassSource == null || PassSource.Count == 0) {
 
-			AudioSource Old_PassSource = this.gameObject.AddComponent<AudioSource> ();
-			PassSource.Add (Old_PassSource);
+			AudioSource PassSource0 = this.gameObject.AddComponent<AudioSource> ();
+			PassSource.Add (PassSource0);
 
 			AudioSource PassSource1 = this.gameObject.AddComponent<AudioSource> ();
 			PassSource.Add (PassSource1);
@@ -137,8 +137,8 @@ public class SoundManager : MonoBehaviour {
 			PassSource.Add (PassSource2);
 
 
-			Old_PassSource.rolloffMode = AudioRolloffMode.Linear;
-			Old_PassSource.volume = AudioVolumn;
+			PassSource0.rolloffMode = AudioRolloffMode.Linear;
+			PassSource0.volume = AudioVolumn;
 
 			PassSource1.rolloffMode = AudioRolloffMode.Linear;
 			PassSource1.volume = AudioVolumn;
@@ -205,12 +205,12 @@ public class SoundManager : MonoBehaviour {
 	/// must be a valid index into EndGameEffectSound.
 	/// </summary>
 	public void PlayEndGameAudio(int ID){
-		foreach (AudioSource Temp in EndGameSource) {
-			if (Temp.isPlaying == false) {
+		foreach (AudioSource Source in EndGameSource) {
+			if (Source.isPlaying == false) {
 			
-				Temp.clip = EndGameEffectSound [ID].audioClip;
-				Temp.volume = EndGameEffectSound [ID].audioVolume;
-				Temp.Play ();
+				Source.clip = EndGameEffectSound [ID].audioClip;
+				Source.volume = EndGameEffectSound [ID].audioVolume;
+				Source.Play ();
 				return;
 			}
 		
@@ -222,12 +222,12 @@ public class SoundManager : MonoBehaviour {
 	/// Uses the GoSource pool, while PlayGo uses PassSource. Both draw clips from AllEffectSound.
 	/// </summary>
 	public void PlayPass(int ID){
-		foreach (AudioSource Temp in GoSource) {
-			if (Temp.isPlaying == false) {
+		foreach (AudioSource Source in GoSource) {
+			if (Source.isPlaying == false) {
 
-				Temp.clip = AllEffectSound [ID].audioClip;
-				Temp.volume = AllEffectSound [ID].audioVolume;
-				Temp.Play ();
+				Source.clip = AllEffectSound [ID].audioClip;
+				Source.volume = AllEffectSound [ID].audioVolume;
+				Source.Play ();
 				return;
 			}
 
@@ -236,12 +236,12 @@ public class SoundManager : MonoBehaviour {
 
 
 	public void PlayGo(int ID){
-		foreach (AudioSource Temp in PassSource) {
-			if (Temp.isPlaying == false) {
+		foreach (AudioSource Source in PassSource) {
+			if (Source.isPlaying == false) {
 			
-				Temp.clip = AllEffectSound [ID].audioClip;
-				Temp.volume = AllEffectSound [ID].audioVolume;
-				Temp.Play ();
+				Source.clip = AllEffectSound [ID].audioClip;
+				Source.volume = AllEffectSound [ID].audioVolume;
+				Source.Play ();
 				return;
 			}
 
