@@ -79,7 +79,7 @@ public class LeaderBoardManager : MonoBehaviour
             RanksList[i].text = string.Empty;
         }
 
-        int getI = 0;
+        int row = 0;
 
         for (int i = getStartIndex; i < NameList.Count; i++)
         {
@@ -88,20 +88,20 @@ public class LeaderBoardManager : MonoBehaviour
                 return;
             }
 
-            if(getI > HitsList.Length - 1)
+            if(row > HitsList.Length - 1)
             {
                 return;
             }
 
-            HitsList[getI].text = ScoreList[i].ToString();
-            NamesList[getI].text = NameList[i];
+            HitsList[row].text = ScoreList[i].ToString();
+            NamesList[row].text = NameList[i];
 
             if (PageID != 0)
             {
-                RanksList[getI].text = (i + 1).ToString();
+                RanksList[row].text = (i + 1).ToString();
             }
 
-            getI++;
+            row++;
         }
     }
 
@@ -167,7 +167,6 @@ public class LeaderBoardManager : MonoBehaviour
         }
         NextPageObj.SetActive(true);
         LastPageObj.SetActive(false);
-        int getI = 0;
         for(int i = 0; i < getNamesList.Count; i++)
         {
             if(i > getNamesList.Count - 1)
