@@ -94,7 +94,7 @@ public class EatControl : MonoBehaviour {
 				//延長遊戲時間
 				if (PlayerPrefs.HasKey ("MaxTime")) {
 					int getMaxTime = PlayerPrefs.GetInt ("MaxTime");
-					getMaxTime = (int)(getMaxTime + 5);
+					getMaxTime = getMaxTime + 5;
 					if (getMaxTime >= 30) {
 						getMaxTime = 30;
 					}

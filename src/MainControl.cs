@@ -71,8 +71,8 @@ public class MainControl : MonoBehaviour {
 			NickNameUIObj.SetActive (true);
 		} else {
 			RefreshPlayerName ();
-			// The result is not read; the call only runs for players who already have a nickname.
-			bool _Result = KiiManagerComponent.CheckIsRegisterKii ();
+			// Runs only for players who already have a nickname.
+			KiiManagerComponent.CheckIsRegisterKii ();
 		}
 
 		RefreshScoreClient ();

@@ -24,8 +24,7 @@ public class UnlockManager : MonoBehaviour {
         else
         {
 
-            int TestID = PlayerPrefs.GetInt("UnlockID");
-            NowUnlockID = TestID;
+            NowUnlockID = PlayerPrefs.GetInt("UnlockID");
 
         }
         RefreshUnlockUI();
