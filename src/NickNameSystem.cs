@@ -29,8 +29,8 @@ public class NickNameSystem : MonoBehaviour {
 		// name.
 		if(NameInputField.text == string.Empty) {
 			// 用 Device ID 取暱稱
-			string guid  = SystemInfo.deviceUniqueIdentifier.Replace("-", string.Empty);
-			string lower = guid.ToLower();
+			string deviceID = SystemInfo.deviceUniqueIdentifier.Replace("-", string.Empty);
+			string lower = deviceID.ToLower();
 			// Needs at least 5 characters after dashes are removed, e.g. "AB-CD-EF12" gives
 			// "abcdef12", then key "abcde" and name "Player_abcde".
 			string key   = lower.Substring(0, 5);
